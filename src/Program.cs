@@ -51,6 +51,7 @@ namespace serverStat
                 }
                 catch (Exception)
                 {
+                    Thread.Sleep(1000);
                 }
             }
         }
