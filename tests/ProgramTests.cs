@@ -89,6 +89,10 @@ namespace serverStat.Tests
 
             Assert.Equal(IPStatus.Success, Program.reply.Status);
             Assert.Contains("LAST PING:" + Program.reply.RoundtripTime, PrintStats());
+
+            // A ping given no time to answer fails, and its round-trip time of 0 is no time to show.
+            Program.reply = new Ping().Send("google.com", 0);
+            Assert.Contains("LAST PING:N/A", PrintStats());
         }
 
         [Fact]
