@@ -79,7 +79,7 @@ namespace serverStat
         }
         public static void getPing()
         {
-            ping = new Ping();
+            ping = ping ?? new Ping();
             // Reply is only replaced while connected, so after a drop the last round-trip time
             // stays on screen. It reads N/A until the first successful ping, and after a failed one.
             reply = ping.Send("google.com", 1000);
@@ -132,7 +132,7 @@ CPU IDLE TIME%:{3}
     
 ════════════════════════════╣
 
-MEMORY AVAILABLE:{4}MB,{5}GB
+MEMORY AVAILABLE:{4}MB,{5}GB       
 
 ════════════════════════════╣"
 , internetConStat, reply != null && reply.Status == IPStatus.Success ? reply.RoundtripTime.ToString() : "N/A", cpuPerc, cpuIdlePerc, mem, mem / 1024);
